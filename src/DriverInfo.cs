@@ -33,9 +33,10 @@ namespace InstallWCore
 
         /// <summary>
         /// This is the parent of the system folder, normalised: "C:\Windows\System32\.." becomes
-        /// "C:\Windows".
+        /// "C:\Windows". A trailing separator is dropped, so a root ("/" under Mono) becomes "" and
+        /// winFolder + "\INF" stays a plain rooted path.
         /// </summary>
-        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System).ToString() + "\\..");  
+        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System).ToString() + "\\..").TrimEnd('\\', '/');
 
         public bool Is64BitOS = false;
         public bool bWindowsXP = false;

@@ -15,7 +15,7 @@ namespace InstallWCore
         public String printSearchName = Config.printSearchName;
         public String scanSearchName = Config.scanSearchName;
 
-        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System).ToString() + @"\..");
+        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System).ToString() + @"\..").TrimEnd('\\', '/');
         public static string oemPath = winFolder + @"\INF\";
         /// <summary>
         /// Captured once, when the class is first used, so a later change of working directory is
@@ -104,7 +104,7 @@ namespace InstallWCore
 
                     foreach (FileInfo item in files)
                     {
-                        string tempFilePath = oemPath + item;
+                        string tempFilePath = oemPath + item.Name;
                         if (File.Exists(tempFilePath))
                         {
                             FileStream rfs = new FileStream(tempFilePath, FileMode.Open, FileAccess.Read);
@@ -120,7 +120,7 @@ namespace InstallWCore
                             {
                                 if (!bPrintFind)
                                 {
-                                    printOemInfName = item.ToString();
+                                    printOemInfName = item.Name;
                                     printDate = item.LastWriteTime;
                                     bPrintFind = true;
                                     External.writeLog("getOemInfo-find print: " + printOemInfName);
@@ -131,7 +131,7 @@ namespace InstallWCore
                                     // wins, as the likeliest current install.
                                     if (DateTime.Compare(item.LastWriteTime, printDate) > 0)
                                     {
-                                        printOemInfName = item.ToString();
+                                        printOemInfName = item.Name;
                                         printDate = item.LastWriteTime;
                                         External.writeLog("getOemInfo-find print(update): " + printOemInfName);
                                     }
@@ -142,7 +142,7 @@ namespace InstallWCore
                             {
                                 if (!bScanFind)
                                 {
-                                    scanOemInfName = item.ToString();
+                                    scanOemInfName = item.Name;
                                     scanDate = item.LastWriteTime;
                                     bScanFind = true;
                                     External.writeLog("getOemInfo-find scan: " + scanOemInfName);
@@ -151,7 +151,7 @@ namespace InstallWCore
                                 {
                                     if (DateTime.Compare(item.LastWriteTime, scanDate) > 0)
                                     {
-                                        scanOemInfName = item.ToString();
+                                        scanOemInfName = item.Name;
                                         scanDate = item.LastWriteTime;
                                         External.writeLog("getOemInfo-find scan(update): " + scanOemInfName);
                                     }
@@ -207,7 +207,7 @@ namespace InstallWCore
 
                     foreach (FileInfo item in files)
                     {
-                        string tempFilePath = localPath + item;
+                        string tempFilePath = localPath + item.Name;
                         if (File.Exists(tempFilePath))
                         {
                             FileStream rfs = new FileStream(tempFilePath, FileMode.Open, FileAccess.Read);
@@ -218,13 +218,13 @@ namespace InstallWCore
 
                             if (!bPrintFind && rline.ToUpper().IndexOf(printSearchName.ToUpper().Replace("64.INF", "")) > 0)
                             {
-                                printOemInfName = item.ToString();
+                                printOemInfName = item.Name;
                                 bPrintFind = true;
                             }
 
                             if (!bScanFind && rline.ToUpper().IndexOf(scanSearchName.ToUpper()) > 0)
                             {
-                                scanOemInfName = item.ToString();
+                                scanOemInfName = item.Name;
                                 bScanFind = true;
                             }
 
