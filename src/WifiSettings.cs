@@ -154,7 +154,7 @@ namespace InstallWCore
         {
             foreach (char c in key)
             {
-                if (Uri.IsHexDigit(c) == false)
+                if (!Uri.IsHexDigit(c))
                 {
                     return false;
                 }
