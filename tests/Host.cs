@@ -32,6 +32,7 @@ namespace InstallWCore.Tests
             Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\Evritra", false);
             Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\WOW6432Node\\Evritra", false);
             Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\Evritra", false);
+            File.Delete(Path.GetTempPath() + "lenpnt_msg");
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
         }
 

@@ -32,6 +32,9 @@ namespace InstallWCore.Tests
             Assert.Equal(2, Directory.GetFiles("/INF", "oem*.inf").Length);
             Assert.EndsWith("EvritraScan.inf", Host.Device("usb_scanner")["Driver"]);
             Assert.Equal("", Registry.LocalMachine.OpenSubKey(Host.SetupKey).GetValue("Type"));
+            // The progress window's message file ends on "-1"; the day's log holds the job.
+            Assert.Equal("-1", File.ReadAllText(Path.GetTempPath() + "lenpnt_msg"));
+            Assert.Contains("Usb install end", File.ReadAllText(Directory.GetFiles(Config.logFolder, "*.log")[0]));
         }
 
         [Fact]
