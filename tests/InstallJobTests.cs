@@ -74,6 +74,9 @@ namespace InstallWCore.Tests
             });
 
             Assert.Single(Directory.GetFiles(Path.Combine(Host.Printers, "Evritra X100", "jobs")));
+            // Process.Start does not wait for the stand-in to write its log.
+            for (int i = 0; i < 50 && !(File.Exists("/System32/shutdown.log") && new FileInfo("/System32/shutdown.log").Length > 0); i++)
+                System.Threading.Thread.Sleep(100);
             Assert.Equal("-r -t 0", File.ReadAllText("/System32/shutdown.log").Trim());
         }
 
