@@ -399,6 +399,7 @@ namespace InstallWCore
                         return true;
                     }
                 }
+                searchRegPath.Close();
             }
             catch (Exception ex)
             {
@@ -433,6 +434,7 @@ namespace InstallWCore
                         return true;
                     }
                 }
+                searchRegPath.Close();
             }
             catch (Exception ex)
             {
@@ -460,17 +462,19 @@ namespace InstallWCore
                     }
                     ol = ol.OpenSubKey("SOFTWARE", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
 
-                    pathReg = pathReg.Replace("SOFTWARE\\", "");
+                    pathReg = System.Text.RegularExpressions.Regex.Replace(pathReg, "SOFTWARE\\\\", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     string[] softPath = pathReg.Split(new char[] { '\\' });
                     // Each missing level is created before it is opened for writing, so the full
                     // path exists before SetValue.
                     foreach (string str in softPath)
                     {
+                        RegistryKey parent = ol;
                         if (ol.OpenSubKey(str) == null)
                         {
-                            ol.CreateSubKey(str, Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
+                            ol.CreateSubKey(str, Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree).Close();
                         }
                         ol = ol.OpenSubKey(str, Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
+                        parent.Close();
                     }
                     ol.SetValue(key, value);
 
@@ -546,7 +550,10 @@ namespace InstallWCore
 
             try
             {
-                retString = ol.OpenSubKey(regPath).GetValue(name).ToString();
+                using (RegistryKey subKey = ol.OpenSubKey(regPath))
+                {
+                    retString = subKey.GetValue(name).ToString();
+                }
             }
             catch (Exception ex)
             {
@@ -572,7 +579,9 @@ namespace InstallWCore
             RegistryKey ol = Microsoft.Win32.Registry.LocalMachine;
             try
             {
-                string[] keys = ol.OpenSubKey(regPath).GetSubKeyNames();
+                RegistryKey enumKey = ol.OpenSubKey(regPath);
+                string[] keys = enumKey.GetSubKeyNames();
+                enumKey.Close();
                   
                 foreach (string subKey in keys)
                 {
@@ -581,7 +590,10 @@ namespace InstallWCore
                     if (isRegeditItemExist(portParam, regNext))
                     {
                         regNext = regNext + "\\" + portParam;
-                        retString = ol.OpenSubKey(regNext).GetValue("PortName").ToString();
+                        using (RegistryKey paramKey = ol.OpenSubKey(regNext))
+                        {
+                            retString = paramKey.GetValue("PortName").ToString();
+                        }
                     }
                 }
             }
@@ -714,6 +726,7 @@ namespace InstallWCore
                         bEnd = true;
                     }
                 }
+                sr.Close();
             }
             catch (Exception ex)
             {

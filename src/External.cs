@@ -61,12 +61,19 @@ namespace InstallWCore
                 // message.
                 string msgFilePath = System.IO.Path.GetTempPath() + "lenpnt_msg";
                 LogWriteLock.EnterWriteLock();
-                FileStream fs = new FileStream(msgFilePath, FileMode.Create, FileAccess.Write, FileShare.Read);
-                byte[] buffer = Encoding.UTF8.GetBytes(content);
-                fs.Write(buffer, 0, buffer.Length);
-                fs.Flush();
-                fs.Close();
-                LogWriteLock.ExitWriteLock();
+                try
+                {
+                    using (FileStream fs = new FileStream(msgFilePath, FileMode.Create, FileAccess.Write, FileShare.Read))
+                    {
+                        byte[] buffer = Encoding.UTF8.GetBytes(content);
+                        fs.Write(buffer, 0, buffer.Length);
+                        fs.Flush();
+                    }
+                }
+                finally
+                {
+                    LogWriteLock.ExitWriteLock();
+                }
             }
             catch (Exception ex)
             {
@@ -152,13 +159,20 @@ namespace InstallWCore
                 // Writes one file per day, named yyyy-MM-dd.log.
                 string filePath = Config.logFolder + "\\"  + DateTime.Now.ToString("yyyy-MM-dd") + ".log";
                 LogWriteLock.EnterWriteLock();
-                FileStream fs = new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.Read);
-                // "hh" is the 12-hour clock, and no AM/PM marker is written.
-                byte[] buffer = Encoding.UTF8.GetBytes(DateTime.Now.ToString("hh mm ss: ") + content + "\r\n");
-                fs.Write(buffer, 0, buffer.Length);
-                fs.Flush();
-                fs.Close();
-                LogWriteLock.ExitWriteLock();
+                try
+                {
+                    using (FileStream fs = new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.Read))
+                    {
+                        // "hh" is the 12-hour clock, and no AM/PM marker is written.
+                        byte[] buffer = Encoding.UTF8.GetBytes(DateTime.Now.ToString("hh mm ss: ") + content + "\r\n");
+                        fs.Write(buffer, 0, buffer.Length);
+                        fs.Flush();
+                    }
+                }
+                finally
+                {
+                    LogWriteLock.ExitWriteLock();
+                }
             }
             catch
             {

@@ -69,6 +69,8 @@ namespace InstallWCore
                         uninstallMain();
                     }
                 }
+                // Keeps the mutex from being collected, and so released, before the job ends.
+                GC.KeepAlive(mutex);
             }
             catch (Exception ex)
             {
@@ -305,12 +307,12 @@ namespace InstallWCore
                                 testPageDevice = (connectedPrint + " - Wifi");
                             }
 
-                            if (bAddScan)
+                            if (bAddScan && drvInfo.scanDeviceList_Net.Count > 0)
                             {
                                 iprocessbarNum += 10;
                                 ext.WriteLine(iprocessbarNum, res.ResStr_IntInfo_6);
-                                // Only the first network scan device is used. An empty list throws
-                                // here, and installerMain's catch ends the install.
+                                // Only the first network scan device is used; a package without
+                                // one adds no network scanner.
                                 Core.callInstall("add-scan", drvInfo.scanDeviceList_Net[0], drvInfo.scanInf, "", "", "");
                             }
                         }
@@ -386,11 +388,11 @@ namespace InstallWCore
                         iprocessbarNum += 10;
                         ext.WriteLine(iprocessbarNum, res.ResStr_IntInfo_2);
 
-                        // Index i also reads localInstallIPAddressList, which must have at least
-                        // as many entries as scanDeviceList_Net.
+                        // Index i also reads localInstallIPAddressList, so no more scanners are
+                        // added than addresses were found.
                         if (b64 && drvInfo.scanInf.Length > 0)
                         {
-                            for (int i = 0; i < drvInfo.scanDeviceList_Net.Count; i++)
+                            for (int i = 0; i < drvInfo.scanDeviceList_Net.Count && i < l_Install.localInstallIPAddressList.Count; i++)
                             {
                                 Core.callInstall("add-scan", drvInfo.scanDeviceList_Net[i], drvInfo.scanInf, "", "", "");
                                 External.writeLog("add-scan: " + drvInfo.scanDeviceList_Net[i]);

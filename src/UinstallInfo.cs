@@ -282,7 +282,10 @@ namespace InstallWCore
                         ltCurrentPrint.Add(pq.Name);
                         ltCurrentDriver.Add(description[1]);
                     }
+                    pq.Dispose();
                 }
+                printQueuesOnLocalServer.Dispose();
+                ps.Dispose();
             }
             catch (Exception ex)
             {

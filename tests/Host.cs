@@ -56,6 +56,21 @@ namespace InstallWCore.Tests
             Assert.Equal(0, plug.ExitCode);
         }
 
+        /// <summary>Points the registered Path at a copy of the package in /Temp/package, its scanner INF edited.</summary>
+        public static void EditedPackage(Func<string, string> scannerInf)
+        {
+            foreach (string inf in Directory.GetFiles(Package, "*.inf", SearchOption.AllDirectories))
+            {
+                string copy = "/Temp/package" + inf.Substring(Package.Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.WriteAllText(copy, inf.EndsWith("EvritraScan.inf") ? scannerInf(File.ReadAllText(inf)) : File.ReadAllText(inf));
+            }
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(SetupKey))
+            {
+                key.SetValue("Path", "\\Temp\\package\\setup");
+            }
+        }
+
         public static string Queue(string name, string field)
         {
             return File.ReadAllText(Path.Combine(Printers, name, field)).Trim();

@@ -34,7 +34,23 @@ namespace InstallWCore.Tests
             Assert.Equal("", Registry.LocalMachine.OpenSubKey(Host.SetupKey).GetValue("Type"));
             // The progress window's message file ends on "-1"; the day's log holds the job.
             Assert.Equal("-1", File.ReadAllText(Path.GetTempPath() + "lenpnt_msg"));
-            Assert.Contains("Usb install end", File.ReadAllText(Directory.GetFiles(Config.logFolder, "*.log")[0]));
+            string log = Directory.GetFiles(Config.logFolder, "*.log")[0];
+            Assert.Contains("Usb install end", File.ReadAllText(log));
+
+            // A message file or log held by another writer fails that write only: the ones after it still land.
+            External ext = new External();
+            using (new FileStream(Path.GetTempPath() + "lenpnt_msg", FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                ext.WriteLine(50, "held");
+            }
+            External.writeLog("after the held message file");
+            Assert.Contains("after the held message file", File.ReadAllText(log));
+            using (new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                External.writeLog("held");
+            }
+            ext.WriteLine(60, "after the held log");
+            Assert.Equal("60;after the held log;Blocks", File.ReadAllText(Path.GetTempPath() + "lenpnt_msg"));
         }
 
         [Fact]

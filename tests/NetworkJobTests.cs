@@ -50,14 +50,21 @@ namespace InstallWCore.Tests
             Assert.Equal("EVRITRA_X200MFP.LAN", Host.Device("ROOT_IMAGE_0000")["HardwareId"]);
             Assert.Equal("127.0.0.31", Registry.LocalMachine.OpenSubKey("SOFTWARE\\WOW6432Node\\Evritra\\NetScanner").GetValue("IPAddress"));
             Assert.Equal("127.0.0.31", new Config().readIpAddressFileAsTxt());
+
+            // A package with more network scanner models than printers found adds one scanner for each address.
+            Host.Setup("Search", "en", "net-printer");
+            Host.EditedPackage(inf => inf.Replace("EVRITRA_X200MFP.LAN\n", "EVRITRA_X200MFP.LAN\n%EvritraX300.LAN.DeviceDesc%=EvritraScan.LAN, EVRITRA_X300MFP.LAN\n"));
+            finishName = null;
+            Host.RunJob("installerMain", finish: f => finishName = f.parmeter);
+            Assert.Equal("Evritra X200 MFP", finishName);
+            Assert.Equal("EVRITRA_X200MFP.LAN", Host.Device("ROOT_IMAGE_0000")["HardwareId"]);
+            Assert.False(File.Exists("/System32/devices/ROOT_IMAGE_0001"));
         }
 
-        [Fact]
-        public void WifiInstallAppliesTheSettingsAndAddsTheWifiQueue()
+        /// <summary>The Wifi install with the wifi-printer plugged, joining "Office"; no message box; gives the finish dialog's name.</summary>
+        static string WifiInstall()
         {
-            Host.Setup("Wifi", "en", "wifi-printer");
             string finishName = null;
-
             List<string> messages = Host.RunJob("installerMain", form =>
             {
                 if (!Listed(form)) return false;
@@ -68,14 +75,30 @@ namespace InstallWCore.Tests
                 Host.Click(form, "buttonNextWifiSettings");
                 return true;
             }, f => finishName = f.parmeter);
-
             Assert.Empty(messages);
-            Assert.Equal("Evritra X200 MFP - Wifi", finishName);
+            return finishName;
+        }
+
+        [Fact]
+        public void WifiInstallAppliesTheSettingsAndAddsTheWifiQueue()
+        {
+            Host.Setup("Wifi", "en", "wifi-printer");
+
+            Assert.Equal("Evritra X200 MFP - Wifi", WifiInstall());
+
             Assert.Equal("127.0.0.21", Host.Queue("Evritra X200 MFP - Wifi", "Port"));
             Assert.Equal("Evritra X200 MFP - Wifi", File.ReadAllText("/System32/spool/default"));
             Dictionary<string, string> printer = Host.Device("usbprint_x200");
             Assert.Equal("Office", printer["Ssid"]);
             Assert.Equal("officepass", printer["Password"]);
+
+            // A package whose scanner INF has no network model adds no network scanner, and the install goes on.
+            Host.Setup("Wifi", "en", "wifi-printer");
+            Host.EditedPackage(inf => string.Join("\n", Array.FindAll(inf.Split('\n'), line => !line.Contains(".LAN"))));
+            Assert.Equal("Evritra X200 MFP - Wifi", WifiInstall());
+            Assert.False(File.Exists("/System32/devices/ROOT_IMAGE_0000"));
+            Assert.Equal(2, Directory.GetFiles("/INF", "oem*.inf").Length);
+            Assert.Equal("", Registry.LocalMachine.OpenSubKey(Host.SetupKey).GetValue("Type"));
         }
 
         [Fact]
