@@ -276,27 +276,27 @@ namespace InstallWCore
             // One four-byte buffer is refilled for each address in turn. Each IPAddress is created
             // from it before the next group of octets overwrites it, so these steps keep their
             // order.
-            byte[] testTemp = new byte[4];
+            byte[] octets = new byte[4];
             ipInfoRecord.PrinterName = printerName;
             ipInfoRecord.IpVersion = ipVersion;
             // The mode byte is cast without a check. Values above 4 become unnamed EnumIPType
             // values.
             ipInfoRecord.IpAddressMode = (EnumIPType)ipAddrMode;
-            testTemp[0] = ipOctet1;
-            testTemp[1] = ipOctet2;
-            testTemp[2] = ipOctet3;
-            testTemp[3] = ipOctet4;
-            ipInfoRecord.Ip = new IPAddress(testTemp);
-            testTemp[0] = subOctet1;
-            testTemp[1] = subOctet2;
-            testTemp[2] = subOctet3;
-            testTemp[3] = subOctet4;
-            ipInfoRecord.Mask = new IPAddress(testTemp);
-            testTemp[0] = gateOctet1;
-            testTemp[1] = gateOctet2;
-            testTemp[2] = gateOctet3;
-            testTemp[3] = gateOctet4;
-            ipInfoRecord.Gate = new IPAddress(testTemp);
+            octets[0] = ipOctet1;
+            octets[1] = ipOctet2;
+            octets[2] = ipOctet3;
+            octets[3] = ipOctet4;
+            ipInfoRecord.Ip = new IPAddress(octets);
+            octets[0] = subOctet1;
+            octets[1] = subOctet2;
+            octets[2] = subOctet3;
+            octets[3] = subOctet4;
+            ipInfoRecord.Mask = new IPAddress(octets);
+            octets[0] = gateOctet1;
+            octets[1] = gateOctet2;
+            octets[2] = gateOctet3;
+            octets[3] = gateOctet4;
+            ipInfoRecord.Gate = new IPAddress(octets);
             ipInfoRecord.CmdResult = (EnumCmdResult)rtn;
 
             return ipInfoRecord;
@@ -320,33 +320,33 @@ namespace InstallWCore
             ref subOctet1, ref subOctet2, ref subOctet3, ref subOctet4, ref gateOctet1, ref gateOctet2, ref gateOctet3, ref gateOctet4,ref IsUsedManualIpAddr,
             ref DNSOctet1,ref DNSOctet2,ref DNSOctet3,ref DNSOctet4);
 
-            byte[] testTemp = new byte[4];
+            byte[] octets = new byte[4];
             ipInfoRecord.PrinterName = printerName;
             ipInfoRecord.IpVersion = ipVersion;
             ipInfoRecord.IpAddressMode = (EnumIPType)ipAddrMode;
-            testTemp[0] = ipOctet1;
-            testTemp[1] = ipOctet2;
-            testTemp[2] = ipOctet3;
-            testTemp[3] = ipOctet4;
-            ipInfoRecord.Ip = new IPAddress(testTemp);
-            testTemp[0] = subOctet1;
-            testTemp[1] = subOctet2;
-            testTemp[2] = subOctet3;
-            testTemp[3] = subOctet4;
-            ipInfoRecord.Mask = new IPAddress(testTemp);
-            testTemp[0] = gateOctet1;
-            testTemp[1] = gateOctet2;
-            testTemp[2] = gateOctet3;
-            testTemp[3] = gateOctet4;
-            ipInfoRecord.Gate = new IPAddress(testTemp);
+            octets[0] = ipOctet1;
+            octets[1] = ipOctet2;
+            octets[2] = ipOctet3;
+            octets[3] = ipOctet4;
+            ipInfoRecord.Ip = new IPAddress(octets);
+            octets[0] = subOctet1;
+            octets[1] = subOctet2;
+            octets[2] = subOctet3;
+            octets[3] = subOctet4;
+            ipInfoRecord.Mask = new IPAddress(octets);
+            octets[0] = gateOctet1;
+            octets[1] = gateOctet2;
+            octets[2] = gateOctet3;
+            octets[3] = gateOctet4;
+            ipInfoRecord.Gate = new IPAddress(octets);
             // UseManual keeps the driver's raw byte. It is stored apart from IpAddressMode and is
             // not checked against it.
             ipInfoRecord.UseManual = IsUsedManualIpAddr;
-            testTemp[0] = DNSOctet1;
-            testTemp[1] = DNSOctet2;
-            testTemp[2] = DNSOctet3;
-            testTemp[3] = DNSOctet4;
-            ipInfoRecord.DNS = new IPAddress(testTemp);
+            octets[0] = DNSOctet1;
+            octets[1] = DNSOctet2;
+            octets[2] = DNSOctet3;
+            octets[3] = DNSOctet4;
+            ipInfoRecord.DNS = new IPAddress(octets);
             ipInfoRecord.CmdResult = (EnumCmdResult)rtn;
 
             return ipInfoRecord;

@@ -279,35 +279,35 @@ namespace InstallWCore
                 string callBackPrint = "";
                 callBackPrint = Core.callInstall("find-connected-print", "", "", "", "", "");
                 External.writeLog("callBackPrint: " + callBackPrint);
-                List<string> pList_2 = Config.analysFindPrintCallbackString(callBackPrint);
-                List<string> pList_3 = Config.analysFindPortCallbackString(callBackPrint);
+                List<string> printList = Config.analysFindPrintCallbackString(callBackPrint);
+                List<string> portList = Config.analysFindPortCallbackString(callBackPrint);
                 // An empty result gets one more try after 10 seconds, but only for the "Usb"
                 // install type.
-                if (pList_2.Count == 0 && installType == "Usb")
+                if (printList.Count == 0 && installType == "Usb")
                 {
                     Thread.Sleep(10000);
                     callBackPrint = "";
-                    pList_2.Clear();
-                    pList_3.Clear();
+                    printList.Clear();
+                    portList.Clear();
                     callBackPrint = Core.callInstall("find-connected-print", "", "", "", "", "");
                     External.writeLog("callBackPrint(again): " + callBackPrint);
-                    pList_2 = Config.analysFindPrintCallbackString(callBackPrint);
-                    pList_3 = Config.analysFindPortCallbackString(callBackPrint);
+                    printList = Config.analysFindPrintCallbackString(callBackPrint);
+                    portList = Config.analysFindPortCallbackString(callBackPrint);
                 }
 
-                for (int i = 0; i < pList_2.Count; i++)
+                for (int i = 0; i < printList.Count; i++)
                 {
                     for (int j = 0; j < printDriverList.Count; j++)
                     {
                         string currPrint = printDriverList[j];
 
                         // Names are compared with spaces removed from the driver name and case
-                        // ignored, so "Model X1" matches "MODELX1". pList_3 is indexed in parallel
-                        // with pList_2, and a match with an empty port is skipped.
-                        if (currPrint.ToUpper().Replace(" ", "") == pList_2[i].ToUpper() && !string.IsNullOrEmpty(pList_3[i]))
+                        // ignored, so "Model X1" matches "MODELX1". portList is indexed in parallel
+                        // with printList, and a match with an empty port is skipped.
+                        if (currPrint.ToUpper().Replace(" ", "") == printList[i].ToUpper() && !string.IsNullOrEmpty(portList[i]))
                         {
                             connectedPrint = currPrint;
-                            connectedPortUSB = pList_3[i];
+                            connectedPortUSB = portList[i];
                             return;
                         }
                         
@@ -386,15 +386,15 @@ namespace InstallWCore
         {
             try
             {
-                RegistryKey localMode = Microsoft.Win32.Registry.LocalMachine;
-                RegistryKey searchRegPath = localMode.OpenSubKey(searchReg);
+                RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
+                RegistryKey searchRegPath = localMachine.OpenSubKey(searchReg);
 
                 string[] keyInfos = searchRegPath.GetSubKeyNames();
                 foreach(string key in keyInfos)
                 {
                     if (deviceKey.ToUpper() == key.ToUpper())
                     {
-                        localMode.Close();
+                        localMachine.Close();
                         searchRegPath.Close();
                         return true;
                     }
@@ -415,21 +415,21 @@ namespace InstallWCore
         /// </summary>
         public bool isRegeditItemExist(string deviceKey, string searchReg, ref string subRegKey)  //檢查注冊表項是否存在(忽略大小寫）
         {
-            string tempKeyKey = deviceKey.Replace("Evritra", "").Replace("Image", "").Replace("_", "").Trim();
+            string trimmedDeviceKey = deviceKey.Replace("Evritra", "").Replace("Image", "").Replace("_", "").Trim();
 
             try
             {
-                RegistryKey localMode = Microsoft.Win32.Registry.LocalMachine;
-                RegistryKey searchRegPath = localMode.OpenSubKey(searchReg);
+                RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
+                RegistryKey searchRegPath = localMachine.OpenSubKey(searchReg);
 
                 string[] keyInfos = searchRegPath.GetSubKeyNames();
 
                 foreach (string key in keyInfos)
                 {
-                    if (key.Replace("Evritra", "").Replace("Image", "").Replace("_", "").Trim().ToUpper() == tempKeyKey.ToUpper())
+                    if (key.Replace("Evritra", "").Replace("Image", "").Replace("_", "").Trim().ToUpper() == trimmedDeviceKey.ToUpper())
                     {
                         subRegKey = key;
-                        localMode.Close();
+                        localMachine.Close();
                         searchRegPath.Close();
                         return true;
                     }

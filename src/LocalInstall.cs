@@ -180,19 +180,19 @@ namespace InstallWCore
                     for (int j = 0; j < 10; j++)
                     {
 
-                        string localUninstallSectionKey = "InstallInfo_Section_" + j;
-                        string driverName = ReadIniData_Unicode(localUninstallSectionKey, "PrinterDriverName", installInfoFile);
+                        string sectionKey = "InstallInfo_Section_" + j;
+                        string driverName = ReadIniData_Unicode(sectionKey, "PrinterDriverName", installInfoFile);
                         // An empty driver name marks the end; missing later keys are still added
                         // as "" to keep the lists aligned.
                         if (driverName.Length <= 0)
                             break;
                         localInstallPrinterDriverNameList.Add(driverName);
-                        localInstallPrinterNameList.Add(ReadIniData_Unicode(localUninstallSectionKey, "PrinterName", installInfoFile));
-                        localInstallPortNameList.Add(ReadIniData_Unicode(localUninstallSectionKey, "PortName", installInfoFile));
-                        localInstallIPAddressList.Add(ReadIniData_Unicode(localUninstallSectionKey, "IPAddress", installInfoFile));
-                        localInstallShareNameList.Add(ReadIniData_Unicode(localUninstallSectionKey, "ShareName", installInfoFile));
-                        localInstallbSetDefaultPrinterList.Add(ReadIniData_Unicode(localUninstallSectionKey, "bSetDefaultPrinter", installInfoFile));
-                        localInstallbShareList.Add(ReadIniData_Unicode(localUninstallSectionKey, "bShare", installInfoFile));
+                        localInstallPrinterNameList.Add(ReadIniData_Unicode(sectionKey, "PrinterName", installInfoFile));
+                        localInstallPortNameList.Add(ReadIniData_Unicode(sectionKey, "PortName", installInfoFile));
+                        localInstallIPAddressList.Add(ReadIniData_Unicode(sectionKey, "IPAddress", installInfoFile));
+                        localInstallShareNameList.Add(ReadIniData_Unicode(sectionKey, "ShareName", installInfoFile));
+                        localInstallbSetDefaultPrinterList.Add(ReadIniData_Unicode(sectionKey, "bSetDefaultPrinter", installInfoFile));
+                        localInstallbShareList.Add(ReadIniData_Unicode(sectionKey, "bShare", installInfoFile));
                     }
                 }
             }

@@ -330,7 +330,7 @@ namespace InstallWCore
                     l_Install.initInstallInfoFile();
                     External.writeLog("initInstallInfoFile");
 
-                    bool b64 = false;
+                    bool bMFP = false;
 
                     if (l_Install.localInstallPrinterNameList.Count > 0)
                     {
@@ -371,7 +371,7 @@ namespace InstallWCore
                                 External.writeLog("testPageDevice: " + testPageDevice);
                             }
 
-                            // b64 becomes true when the driver name's last space-separated word
+                            // bMFP becomes true when the driver name's last space-separated word
                             // contains "M". For example, "ABC 1234MFP" sets it. A one-word name
                             // never does.
                             string s = l_Install.localInstallPrinterDriverNameList[i].ToUpper();
@@ -380,7 +380,7 @@ namespace InstallWCore
                                 string[] arrstr = s.Split(' ');
                                 if (arrstr.Length > 1 && arrstr[arrstr.Length - 1].IndexOf("M") >= 0)
                                 {
-                                    b64 = true;
+                                    bMFP = true;
                                 }
                             }
                         }
@@ -390,7 +390,7 @@ namespace InstallWCore
 
                         // Index i also reads localInstallIPAddressList, so no more scanners are
                         // added than addresses were found.
-                        if (b64 && drvInfo.scanInf.Length > 0)
+                        if (bMFP && drvInfo.scanInf.Length > 0)
                         {
                             for (int i = 0; i < drvInfo.scanDeviceList_Net.Count && i < l_Install.localInstallIPAddressList.Count; i++)
                             {
