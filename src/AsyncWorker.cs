@@ -110,70 +110,70 @@ namespace InstallWCore
                 apListRecord.EncryptionList.Add(Encryption0);
                 // The station counts as connected only when the byte is exactly 0x80. Any other
                 // value, including other bits being set, maps to false.
-                apListRecord.ConnectedStatusList.Add(connect0 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect0 == 0x80);
             }
 
             if (ssid1.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid1.ToString());
                 apListRecord.EncryptionList.Add(Encryption1);
-                apListRecord.ConnectedStatusList.Add(connect1 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect1 == 0x80);
             }
 
             if (ssid2.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid2.ToString());
                 apListRecord.EncryptionList.Add(Encryption2);
-                apListRecord.ConnectedStatusList.Add(connect2 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect2 == 0x80);
             }
 
             if (ssid3.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid3.ToString());
                 apListRecord.EncryptionList.Add(Encryption3);
-                apListRecord.ConnectedStatusList.Add(connect3 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect3 == 0x80);
             }
 
             if (ssid4.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid4.ToString());
                 apListRecord.EncryptionList.Add(Encryption4);
-                apListRecord.ConnectedStatusList.Add(connect4 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect4 == 0x80);
             }
 
             if (ssid5.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid5.ToString());
                 apListRecord.EncryptionList.Add(Encryption5);
-                apListRecord.ConnectedStatusList.Add(connect5 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect5 == 0x80);
             }
 
             if (ssid6.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid6.ToString());
                 apListRecord.EncryptionList.Add(Encryption6);
-                apListRecord.ConnectedStatusList.Add(connect6 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect6 == 0x80);
             }
 
             if (ssid7.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid7.ToString());
                 apListRecord.EncryptionList.Add(Encryption7);
-                apListRecord.ConnectedStatusList.Add(connect7 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect7 == 0x80);
             }
 
             if (ssid8.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid8.ToString());
                 apListRecord.EncryptionList.Add(Encryption8);
-                apListRecord.ConnectedStatusList.Add(connect8 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect8 == 0x80);
             }
 
             if (ssid9.Length > 0)
             {
                 apListRecord.SsidList.Add(ssid9.ToString());
                 apListRecord.EncryptionList.Add(Encryption9);
-                apListRecord.ConnectedStatusList.Add(connect9 == 0x80 ? true : false);
+                apListRecord.ConnectedStatusList.Add(connect9 == 0x80);
             }
 
             apListRecord.CmdResult = (EnumCmdResult)rtn;
@@ -205,7 +205,7 @@ namespace InstallWCore
             getSoftApRecord.SSID = SSID.ToString();
             getSoftApRecord.PWD = HotSpotPwd.ToString();
             // Any non-zero byte from the driver means enabled, and only 0 means disabled.
-            getSoftApRecord.WifiEnable = enable == 0 ? false : true;
+            getSoftApRecord.WifiEnable = enable != 0;
             getSoftApRecord.CmdResult = (EnumCmdResult)rtn;
 
             return getSoftApRecord;

@@ -36,7 +36,7 @@ namespace InstallWCore
         /// "C:\Windows". A trailing separator is dropped, so a root ("/" under Mono) becomes "" and
         /// winFolder + "\INF" stays a plain rooted path.
         /// </summary>
-        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System).ToString() + "\\..").TrimEnd('\\', '/');
+        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System) + "\\..").TrimEnd('\\', '/');
 
         public bool Is64BitOS = false;
         public bool bWindowsXP = false;
@@ -61,7 +61,7 @@ namespace InstallWCore
         private string typeRegKey = "";
         private string langRegKey = Config.langRegKey;
 
-        public string wow64 = Environment.GetFolderPath(Environment.SpecialFolder.System).ToString();
+        public string wow64 = Environment.GetFolderPath(Environment.SpecialFolder.System);
 
         public string path = "";
 
@@ -245,7 +245,7 @@ namespace InstallWCore
                 {
                     // A folder with no .inf file makes [0] throw. The catch then skips the
                     // remaining steps, so userGuide gets no suffix.
-                    printInf = Directory.GetFiles(printInf, "*.inf", SearchOption.AllDirectories)[0].ToString();
+                    printInf = Directory.GetFiles(printInf, "*.inf", SearchOption.AllDirectories)[0];
                 }
                 else
                 {
@@ -254,7 +254,7 @@ namespace InstallWCore
 
                 if (Directory.Exists(scanInf))
                 {
-                    scanInf = Directory.GetFiles(scanInf, "*.inf", SearchOption.AllDirectories)[0].ToString();
+                    scanInf = Directory.GetFiles(scanInf, "*.inf", SearchOption.AllDirectories)[0];
                 }
                 else
                 {
@@ -276,8 +276,7 @@ namespace InstallWCore
         {
             try
             {
-                string callBackPrint = "";
-                callBackPrint = Core.callInstall("find-connected-print", "", "", "", "", "");
+                string callBackPrint = Core.callInstall("find-connected-print", "", "", "", "", "");
                 External.writeLog("callBackPrint: " + callBackPrint);
                 List<string> printList = Config.analysFindPrintCallbackString(callBackPrint);
                 List<string> portList = Config.analysFindPortCallbackString(callBackPrint);
@@ -350,8 +349,7 @@ namespace InstallWCore
         {
             try
             {
-                string callBackScan = "";
-                callBackScan = Core.callInstall("find-connected-scan", "", "", "", "", "");
+                string callBackScan = Core.callInstall("find-connected-scan", "", "", "", "", "");
                 External.writeLog("callBackScan: " + callBackScan);
                 List<string> pList = Config.analysFindScanCallbackString(callBackScan);
 
@@ -715,11 +713,11 @@ namespace InstallWCore
                 while ((line = sr.ReadLine()) != null && !bEnd)
                 {
                     // The header must start the line; case is ignored.
-                    if (line.ToString().ToUpper().IndexOf("[" + SectionName.ToUpper() + "]") == 0)
+                    if (line.ToUpper().IndexOf("[" + SectionName.ToUpper() + "]") == 0)
                     {
                         // The section ends at the next line starting with "[", at end of file, or
                         // at any line of 10 characters or fewer, so a blank line also ends it.
-                        while ((line = sr.ReadLine()) != null && line.ToString().IndexOf("[") != 0 && line.Length > 10)
+                        while ((line = sr.ReadLine()) != null && line.IndexOf("[") != 0 && line.Length > 10)
                         {
                             str.Add(line.Remove(0, line.LastIndexOf(',') + 1).Trim());
                         }

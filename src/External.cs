@@ -12,7 +12,7 @@ namespace InstallWCore
     /// </summary>
     class External
     {
-        public static string exe = System.Windows.Forms.Application.StartupPath.ToString() + "\\Process.exe";
+        public static string exe = System.Windows.Forms.Application.StartupPath + "\\Process.exe";
 
         /// <summary>
         /// Starts Process.exe from the application folder with winTitle as its arguments. Nothing
@@ -119,7 +119,7 @@ namespace InstallWCore
             byte[] abyte = new byte[ss.Length - 1];
             for (int i = 1; i < ss.Length; i++)
             {
-                abyte[i - 1] = Convert.ToByte(Convert2Hex(ss[i].ToString()));
+                abyte[i - 1] = Convert.ToByte(Convert2Hex(ss[i]));
             }
             char[] achar = Encoding.GetEncoding("GB2312").GetChars(abyte);
             string str1 = "";

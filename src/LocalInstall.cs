@@ -15,7 +15,7 @@ namespace InstallWCore
         /// The Windows folder is taken as the parent of the System directory, so this tracks the
         /// actual install drive rather than a fixed path.
         /// </summary>
-        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System).ToString() + @"\..").TrimEnd('\\', '/');
+        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\..").TrimEnd('\\', '/');
         /// <summary>
         /// Installer record read by initInstallInfoFile; initDllCall deletes it before calling the
         /// native installer.

@@ -41,7 +41,7 @@ namespace InstallWCore
                 {
                     // Relative paths resolve from the executable's folder, for example
                     // "C:\Setup\InstallWCore.exe\.." becomes "C:\Setup".
-                    Directory.SetCurrentDirectory(Path.GetFullPath(Process.GetCurrentProcess().MainModule.FileName.ToString() + "\\.."));
+                    Directory.SetCurrentDirectory(Path.GetFullPath(Process.GetCurrentProcess().MainModule.FileName + "\\.."));
                     
                     if (args[0] == "install")
                     {
@@ -485,7 +485,7 @@ namespace InstallWCore
 
                 int iprocessbarNum = 3;
 
-                string path = Process.GetCurrentProcess().MainModule.FileName.ToString();
+                string path = Process.GetCurrentProcess().MainModule.FileName;
                 // Gives the executable's folder with a trailing backslash, which the devcon path
                 // below relies on.
                 path = Path.GetFullPath(path + "\\..") + "\\";

@@ -15,7 +15,7 @@ namespace InstallWCore
         public String printSearchName = Config.printSearchName;
         public String scanSearchName = Config.scanSearchName;
 
-        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System).ToString() + @"\..").TrimEnd('\\', '/');
+        public static string winFolder = Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\..").TrimEnd('\\', '/');
         public static string oemPath = winFolder + @"\INF\";
         /// <summary>
         /// Captured once, when the class is first used, so a later change of working directory is
@@ -300,7 +300,7 @@ namespace InstallWCore
         /// </summary>
         public bool CheckInstalledPrint(string printName)
         {
-            List<string> ltCurrentPrint = this.GetPrintList();
+            this.GetPrintList();
             if (ltCurrentPrint.Count > 0)
             {
                 foreach (string item in ltCurrentPrint)
@@ -324,7 +324,6 @@ namespace InstallWCore
             if (printDriverList.Count > 0)
             {
                 this.GetPrintList();
-                List<string> ltCurrentDriver = this.ltCurrentDriver;
                 if (ltCurrentDriver.Count > 0)
                 {
                     foreach (string item in ltCurrentDriver)
